@@ -64,7 +64,7 @@ namespace RalraRia
 		{
 			// A player setting of 0 means human. Any other value means computer and is also used
 			// as its level.
-			RevPlayerKind white = (AppSettings.WhitePlayer==0)?RevPlayerKind.Human:RevPlayerKind.Computer;
+			RevPlayerKind white = (AppSettings.WhitePlayer==0)?RevPlayerKind.Human:RevPlayerKind.AlphaBeta;
 			int whiteLeve = AppSettings.WhitePlayer;
 			// Settings 1 and 2 are swapped before they reach the engine, so setting 1 plays at
 			// level 2 and setting 2 at level 1. Other values pass through unchanged.
@@ -73,7 +73,7 @@ namespace RalraRia
 			else if(whiteLeve==2)
 				whiteLeve=1;
 
-			RevPlayerKind black = (AppSettings.RedPlayer==0)?RevPlayerKind.Human:RevPlayerKind.Computer;
+			RevPlayerKind black = (AppSettings.RedPlayer==0)?RevPlayerKind.Human:RevPlayerKind.AlphaBeta;
 			int blackLevel = AppSettings.RedPlayer;
 			if(blackLevel==1)
 				blackLevel=2;

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Talvario.Utils.Tools;
+using static Talvario.Utils.Tools;
 using Microsoft.WindowsCE.Forms;
 
 namespace RalraRia

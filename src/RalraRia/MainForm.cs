@@ -318,6 +318,8 @@ namespace RalraRia
 		// It can be modified using the Windows Forms Designer.
 		// Do not modify it using the code editor.
 		private void InitializeComponent(){
+			this.KeyPreview = true;
+			this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.MainForm_KeyUp);
 		}
 
 		#region resources
@@ -620,9 +622,9 @@ namespace RalraRia
 		public static void HelpFileShow(){
 			string path = System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase;
 			if( !WINCE){
-				// Outside Windows CE CodeBase is a file URI, so the scheme prefix is cut to get a
-				// plain path.
-				path = path.Substring("file:///".Length );
+				// Outside Windows CE CodeBase is a file URI; its local path is the plain path on
+				// Windows and on Unix alike.
+				path = new Uri(path).LocalPath;
 			}
             	System.IO.FileInfo file = new System.IO.FileInfo(path);
 				System.IO.FileInfo helpFile = new System.IO.FileInfo(file.DirectoryName + @"\RalraRia.htm");

@@ -192,6 +192,7 @@ namespace Talvario.Utils
                 PROCESS_INFORMATION pi	// pointer to PROCESS_INFORMATION
                 );
 
+            [StructLayout(LayoutKind.Sequential)]
             internal sealed class PROCESS_INFORMATION
             {
                 public IntPtr hProcess =  IntPtr.Zero;	// handle to newly created process
