@@ -254,7 +254,7 @@ namespace RalraRia
 			{
 				StringBuilder data = new StringBuilder();
 				// v1, v2 and v3 carry Total, Score and Level, and userID carries the online code.
-				data.AppendFormat(null, "short=1&game=reversi%20(Othello)&v1={1}&v2={2}&v3={3}&name={0}&show_hidden=1&userID={4}", hs.Name, hs.Total, hs.Score, hs.Level, hs.OnlineCode);
+				data.AppendFormat(null, "short=1&game=reversi%20(Othello)&v1={1}&v2={2}&v3={3}&name={0}&show_hidden=1&userID={4}", Tools.URLEncode.Encode(hs.Name, Encoding.UTF8), hs.Total, hs.Score, hs.Level, hs.OnlineCode);
 
 				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create("http://www.gamescores.example/__post_gamehs.php");
 

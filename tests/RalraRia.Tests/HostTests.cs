@@ -39,7 +39,7 @@ namespace RalraRia.Tests
 		{
 			AppSettings.HighScores = "";
 			typeof(HighScores).GetField("m_highScores", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
-			HighScores.getHighScores().Add(new HighScores.HighScore("Eve", 33, 3));
+			HighScores.getHighScores().Add(new HighScores.HighScore("Eve & Co", 33, 3));
 			ArrayList seen = null;
 			Ui.Do(delegate
 			{
@@ -52,7 +52,7 @@ namespace RalraRia.Tests
 						f.Close();
 					}
 					else
-						f.DialogResult = DialogResult.OK;
+						f.DialogResult = DialogResult.Yes;
 				});
 			});
 			return seen;
@@ -62,6 +62,21 @@ namespace RalraRia.Tests
 		public void ScoresLinkOpensThePage()
 		{
 			Assert.Single(WithHighScores(delegate(Form f){Ui.Call(f, "URL_MouseDown", null, null);}));
+		}
+
+		[Fact]
+		public void ClearEmptiesTheListAfterYes()
+		{
+			ListView list = null;
+			ArrayList seen = WithHighScores(delegate(Form f)
+			{
+				Ui.Call(f, "btClear_Click", null, EventArgs.Empty);
+				list = (ListView)Ui.Field(f, "lvScores");
+			});
+			Assert.Equal(2, seen.Count);
+			Assert.Equal(0, HighScores.getHighScores().Count);
+			Assert.Equal("No High Scores!", list.Items[0].Text);
+			Assert.Single(list.Items);
 		}
 
 		[Fact]
@@ -75,7 +90,7 @@ namespace RalraRia.Tests
 			});
 			Assert.Equal(3, seen.Count);
 			Assert.Equal("Please click a score in order to upload it!", Ui.Field(seen[1], "msgbox_text"));
-			Assert.Matches("^Eve, your score 493 is number [0-9]+ of [0-9]+\\.$", (string)Ui.Field(seen[2], "msgbox_text"));
+			Assert.Matches("^Eve & Co, your score 493 is number [0-9]+ of [0-9]+\\.$", (string)Ui.Field(seen[2], "msgbox_text"));
 			Assert.Equal("Web Server Message", ((Form)seen[2]).Text);
 		}
 	}
