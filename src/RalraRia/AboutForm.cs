@@ -57,8 +57,8 @@ namespace RalraRia
 			// 
 			// btOK
 			// 
-			this.btOK.Location = new System.Drawing.Point(168, 266);
-			this.btOK.Size = new System.Drawing.Size(64, 20);
+			this.btOK.Location = new System.Drawing.Point(168, 262);
+			this.btOK.Size = new System.Drawing.Size(64, 24);
 			this.btOK.Text = "OK";
 			this.btOK.DialogResult = System.Windows.Forms.DialogResult.OK;
 			// 

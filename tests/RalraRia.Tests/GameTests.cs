@@ -42,6 +42,20 @@ namespace RalraRia.Tests
 			return game.getBoard().getWhiteCount()+game.getBoard().getBlackCount();
 		}
 
+		/// <summary>
+		/// Waits up to ten seconds for the board's timer to play a move on a board of stones.
+		/// </summary>
+		static int WaitForMove(int stones)
+		{
+			int now = stones;
+			for(int i=0; i<100 && now==stones; i++)
+			{
+				Thread.Sleep(100);
+				Ui.Do(delegate{now = Stones();});
+			}
+			return now;
+		}
+
 		[Fact]
 		public void StartShowsBoardScoreAndSixButtons()
 		{
@@ -85,12 +99,7 @@ namespace RalraRia.Tests
 		public void ComputerPlaysOnTheTimer()
 		{
 			Ui.Do(delegate{NewGame(1, 0);});
-			int stones = 4;
-			for(int i=0; i<100 && stones==4; i++)
-			{
-				Thread.Sleep(100);
-				Ui.Do(delegate{stones = Stones();});
-			}
+			WaitForMove(4);
 			Ui.Do(delegate
 			{
 				Assert.Equal(4, game.getBoard().getWhiteCount());
@@ -102,15 +111,9 @@ namespace RalraRia.Tests
 		public void UndoTakesBackTheComputersReplyAndNewStartsAfresh()
 		{
 			Ui.Do(delegate{NewGame(0, 3); Click(4, 2);});
-			int stones = 5;
-			for(int i=0; i<100 && stones==5; i++)
-			{
-				Thread.Sleep(100);
-				Ui.Do(delegate{stones = Stones();});
-			}
+			Assert.Equal(6, WaitForMove(5));
 			Ui.Do(delegate
 			{
-				Assert.Equal(6, stones);
 				Ui.Main.Undo_Click(null, EventArgs.Empty);
 				Assert.Equal(4, Stones());
 				Assert.Equal(Board.EMPTY, game.FieldColor(4, 2));

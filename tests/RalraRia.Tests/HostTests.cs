@@ -38,8 +38,7 @@ namespace RalraRia.Tests
 		static ArrayList WithHighScores(Action<Form> scores)
 		{
 			AppSettings.HighScores = "";
-			typeof(HighScores).GetField("m_highScores", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
-			HighScores.getHighScores().Add(new HighScores.HighScore("Eve & Co", 33, 3));
+			SettingsTests.Reload().Add(new HighScores.HighScore("Eve & Co", 33, 3));
 			ArrayList seen = null;
 			Ui.Do(delegate
 			{

@@ -18,7 +18,7 @@ namespace RalraRia.Tests
 		/// <summary>
 		/// Forgets the loaded high scores, so the next use reads AppSettings.HighScores again.
 		/// </summary>
-		static HighScores Reload()
+		internal static HighScores Reload()
 		{
 			typeof(HighScores).GetField("m_highScores", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			return HighScores.getHighScores();
