@@ -14,15 +14,14 @@ namespace RalraRia.Tests
 		[Fact]
 		public void HelpOpensTheFileBesideTheProgramOrSaysItIsMissing()
 		{
-			ArrayList seen = null;
-			Ui.Do(delegate{seen = Ui.Do(MainForm.HelpFileShow, delegate(Form f){f.Close();});});
+			ArrayList seen = Ui.Do(MainForm.HelpFileShow, delegate(Form f){f.Close();});
 			Assert.Empty(seen);
 
 			string help = Path.Combine(Path.GetDirectoryName(typeof(MainForm).Assembly.Location), "RalraRia.htm");
 			File.Move(help, help+".away");
 			try
 			{
-				Ui.Do(delegate{seen = Ui.Do(MainForm.HelpFileShow, delegate(Form f){f.Close();});});
+				seen = Ui.Do(MainForm.HelpFileShow, delegate(Form f){f.Close();});
 			}
 			finally
 			{

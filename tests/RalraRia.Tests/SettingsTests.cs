@@ -55,14 +55,10 @@ namespace RalraRia.Tests
 			Assert.Contains("WhitePlayer=2", lines);
 			Assert.Contains("ShowOpponentMoves=False", lines);
 
-			seen = null;
-			Ui.Do(delegate
+			seen = Ui.Do(delegate{Ui.Main.Options_Click(null, EventArgs.Empty);}, delegate(Form f)
 			{
-				seen = Ui.Do(delegate{Ui.Main.Options_Click(null, EventArgs.Empty);}, delegate(Form f)
-				{
-					((ComboBox)Ui.Field(f, "WhitePlayer")).SelectedIndex = 0;
-					FindButton(f, "Cancel").PerformClick();
-				});
+				((ComboBox)Ui.Field(f, "WhitePlayer")).SelectedIndex = 0;
+				FindButton(f, "Cancel").PerformClick();
 			});
 			Assert.Single(seen);
 			Assert.Equal(2, AppSettings.WhitePlayer);
@@ -162,17 +158,15 @@ namespace RalraRia.Tests
 		public void AboutNamesTheGameAndOkCloses()
 		{
 			string[] texts = null;
-			ArrayList seen = null;
-			Ui.Do(delegate
+			bool mainShown = true;
+			ArrayList seen = Ui.Do(delegate{Ui.Main.About_Click(null, EventArgs.Empty);}, delegate(Form f)
 			{
-				seen = Ui.Do(delegate{Ui.Main.About_Click(null, EventArgs.Empty);}, delegate(Form f)
-				{
-					Assert.False(Ui.Main.Visible);
-					texts = f.Controls.Cast<Control>().Where(c => c.Visible).Select(c => c.Text).ToArray();
-					FindButton(f, "OK").PerformClick();
-				});
+				mainShown = Ui.Main.Visible;
+				texts = f.Controls.Cast<Control>().Where(c => c.Visible).Select(c => c.Text).ToArray();
+				FindButton(f, "OK").PerformClick();
 			});
 			Assert.Single(seen);
+			Assert.False(mainShown);
 			Assert.Equal(new string[]{"RalraRia", "Reversi (Othello)", "Not registered version!", "OK"}, texts);
 			Assert.True(Ui.Main.Visible);
 		}
