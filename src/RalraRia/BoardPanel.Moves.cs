@@ -69,6 +69,16 @@ namespace RalraRia
 			PlayMove(game.GetAIMove());
 		}
 
+		/// <summary>
+		/// Asks for the arrow keys, which a desktop form would otherwise take to move the focus.
+		/// </summary>
+		protected override bool IsInputKey(Keys keyData)
+		{
+			if(keyData==Keys.Left || keyData==Keys.Right || keyData==Keys.Up || keyData==Keys.Down)
+				return true;
+			return base.IsInputKey(keyData);
+		}
+
 		private void PlayMove(Point move)
 		{
 			int color = game.GetActivePlayerColor();

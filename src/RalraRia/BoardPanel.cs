@@ -66,19 +66,9 @@ namespace RalraRia
 			// as its level.
 			RevPlayerKind white = (AppSettings.WhitePlayer==0)?RevPlayerKind.Human:RevPlayerKind.AlphaBeta;
 			int whiteLeve = AppSettings.WhitePlayer;
-			// Settings 1 and 2 are swapped before they reach the engine, so setting 1 plays at
-			// level 2 and setting 2 at level 1. Other values pass through unchanged.
-			if(whiteLeve==1)
-				whiteLeve=2;
-			else if(whiteLeve==2)
-				whiteLeve=1;
 
 			RevPlayerKind black = (AppSettings.RedPlayer==0)?RevPlayerKind.Human:RevPlayerKind.AlphaBeta;
 			int blackLevel = AppSettings.RedPlayer;
-			if(blackLevel==1)
-				blackLevel=2;
-			else if(blackLevel==2)
-				blackLevel=1;
 			
 			game.NewGame(white, black, whiteLeve, blackLevel, true);
 			mainForm.UpdateScore();

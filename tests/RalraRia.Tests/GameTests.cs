@@ -87,7 +87,12 @@ namespace RalraRia.Tests
 				Assert.Equal(Board.WHITE, game.FieldColor(4, 3));
 				Assert.Equal(Board.BLACK, game.GetActivePlayerColor());
 
-				// The keys: Left from (4,2) to (3,2), Return plays it for red.
+				// The keys: Left from (4,2) to (3,2), Return plays it for red. The arrow goes
+				// through PreProcessMessage as the message loop sends it, and stays on the board.
+				Ui.Main.boardPanel.Focus();
+				Message left = Message.Create(Ui.Main.boardPanel.Handle, 0x0100, (IntPtr)Keys.Left, IntPtr.Zero);
+				Assert.False(Ui.Main.boardPanel.PreProcessMessage(ref left));
+				Assert.True(Ui.Main.boardPanel.Focused);
 				Ui.Call(Ui.Main.boardPanel, "OnKeyDown", new KeyEventArgs(Keys.Left));
 				Ui.Call(Ui.Main.boardPanel, "OnKeyDown", new KeyEventArgs(Keys.Return));
 				Assert.Equal(Board.BLACK, game.FieldColor(3, 2));
@@ -124,6 +129,7 @@ namespace RalraRia.Tests
 				Assert.Equal(4, Stones());
 				Assert.Equal(Board.EMPTY, game.FieldColor(5, 3));
 				Assert.Equal(RevPlayerKind.AlphaBeta, game.ActivePlayer().Kind());
+				Assert.Equal(2, game.ActivePlayer().Level);
 				NewGame(0, 0);
 			});
 		}
