@@ -25,6 +25,14 @@ namespace RalraRia
 			lbRegistered.Visible = !AppSettings.Registered;
 		}
 
+		protected override void Dispose(bool disposing)
+		{
+			// The large bold font is made in the constructor.
+			if(disposing)
+				lbName.Font.Dispose();
+			base.Dispose(disposing);
+		}
+
 		#region Windows Form Designer generated code
 		private void InitializeComponent()
 		{

@@ -358,6 +358,7 @@ namespace RalraRia
 			// The board is drawn into buffer first and copied in one step. PaintMessageWithBlink
 			// reuses buffer as the image of the last board.
 			e.Graphics.DrawImage(buffer, 0, 0);
+			imgAttr.Dispose();
 		}
 
 		private void CleatBuffer()

@@ -46,6 +46,12 @@ namespace RalraRia
 		/// </summary>
 		protected override void Dispose( bool disposing )
 		{
+			// Both fonts are made in PostInitialize.
+			if(disposing)
+			{
+				lbPlaying.Font.Dispose();
+				label1.Font.Dispose();
+			}
 			base.Dispose( disposing );
 		}
 

@@ -50,6 +50,8 @@ namespace RalraRia
 		{
 			timer.Enabled = false;
 			timer.Dispose();
+			bufferG.Dispose();
+			buffer.Dispose();
 			base.Dispose(disposing);
 		}
 

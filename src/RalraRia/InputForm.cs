@@ -54,11 +54,13 @@ namespace RalraRia
 			e.Graphics.DrawRectangle(blackPen, rect);
 			// Overwrites the frame's bottom edge in the panel colour, leaving the title bar open
 			// at the bottom.
-			e.Graphics.DrawLine(new Pen(panel1.BackColor), 1, rect.Height, rect.Width - 1, rect.Height);
+			using (Pen pen = new Pen(panel1.BackColor)) e.Graphics.DrawLine(pen, 1, rect.Height, rect.Width - 1, rect.Height);
 		}
 
 		protected override void Dispose( bool disposing )
 		{
+			// The bold font is made in InputForm_Load, so the form owns it.
+			if (disposing) label1.Font.Dispose();
 			base.Dispose( disposing );
 		}
 
@@ -159,6 +161,7 @@ namespace RalraRia
 			{
 				s = form.textBox1.Text;
 			}
+			form.Dispose();
 			return s;
 		}
 

@@ -225,6 +225,7 @@ namespace RalraRia
 			Form f = new OptionsForm(this);
 			LockTransition--;
 			f.ShowDialog();
+			f.Dispose();
 		}
 
 		public void New_Click(object sender, EventArgs e) {
@@ -236,6 +237,7 @@ namespace RalraRia
 			Form f = new AboutForm(this);
 			LockTransition--;
 			f.ShowDialog();
+			f.Dispose();
 		}
 
 		public void High_Scores_Click(object sender, EventArgs e) {
@@ -243,6 +245,7 @@ namespace RalraRia
 			Form f = new HighScoresForm(this);
 			LockTransition--;
 			f.ShowDialog();
+			f.Dispose();
 		}
 
 		public void Help_Click(object sender, EventArgs e) {
@@ -340,9 +343,9 @@ namespace RalraRia
 
 		private void ShowSplash(){
 			Image bmp = MainForm.getImageFromRes("Splash.BackgroundTitle");
-			if( checkBreakSplash())	return;
+			if( checkBreakSplash()){ bmp.Dispose(); return;}
 			PaintShowing(bmp);
-			if( checkBreakSplash()) return;
+			if( checkBreakSplash()){ bmp.Dispose(); return;}
 			Graphics gr = this.CreateGraphics();
 
 			try{

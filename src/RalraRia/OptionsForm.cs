@@ -48,6 +48,8 @@ namespace RalraRia
         /// </summary>
         protected override void Dispose(bool disposing)
 		{
+			// lbGame and lbPlaying share the bold font made in PostInitialize.
+			if (disposing) lbGame.Font.Dispose();
 			base.Dispose(disposing);
 		}
 

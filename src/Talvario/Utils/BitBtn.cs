@@ -55,6 +55,7 @@ namespace Talvario.Utils
         protected override void OnResize(System.EventArgs e) 
 		{
             // (re)allocate buffer
+            if (buffer != null) buffer.Dispose();
             buffer = new Bitmap(this.Width, this.Height);
 			base.OnResize (e);
 		}
@@ -259,6 +260,7 @@ namespace Talvario.Utils
 				PaintText(peBuffer);
 			}
             e.Graphics.DrawImage(buffer, 0, 0);
+            gBuffer.Dispose();
 	    }
 
         /// <summary>
@@ -274,16 +276,16 @@ namespace Talvario.Utils
 			// Used only when no tile image is set: a flat light or dark fill with centred text.
 			if (pressed && Capture) 
 			{
-				e.Graphics.FillRectangle(new SolidBrush(Color.WhiteSmoke), 0, 0, Width, Height);
+				using (SolidBrush brush = new SolidBrush(Color.WhiteSmoke)) e.Graphics.FillRectangle(brush, 0, 0, Width, Height);
 			}
 			else 
 			{
-				e.Graphics.FillRectangle(new SolidBrush(Color.DimGray), 0, 0, Width, Height);
+				using (SolidBrush brush = new SolidBrush(Color.DimGray)) e.Graphics.FillRectangle(brush, 0, 0, Width, Height);
 			}
 			if (Text.Length > 0) 
 			{
 				SizeF tSize = e.Graphics.MeasureString(Text, Font);
-				e.Graphics.DrawString(Text, Font, new SolidBrush(ForeColor), (ClientSize.Width - tSize.Width)/2, (ClientSize.Height - tSize.Height)/2);
+				using (SolidBrush brush = new SolidBrush(ForeColor)) e.Graphics.DrawString(Text, Font, brush, (ClientSize.Width - tSize.Width)/2, (ClientSize.Height - tSize.Height)/2);
 			}
 		}
     }

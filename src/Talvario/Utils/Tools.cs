@@ -192,6 +192,9 @@ namespace Talvario.Utils
                 PROCESS_INFORMATION pi	// pointer to PROCESS_INFORMATION
                 );
 
+            [DllImport("coredll", SetLastError=true)]
+            internal static extern int CloseHandle(IntPtr hObject);
+
             [StructLayout(LayoutKind.Sequential)]
             internal sealed class PROCESS_INFORMATION
             {
@@ -208,7 +211,7 @@ namespace Talvario.Utils
                 try
                 {
                     string iePath = @"\Windows\iexplore.exe";
-                    CreateProcess(iePath, url);
+                    CloseHandle(CreateProcess(iePath, url));
                 }
                 catch (Exception ex)
                 {
@@ -221,7 +224,7 @@ namespace Talvario.Utils
                 {
                     string iePath = @"\Windows\peghelp.exe";
                     // The help viewer is opened at the "Main_Contents" anchor of the given file.
-                    CreateProcess(iePath, url + "#Main_Contents");
+                    CloseHandle(CreateProcess(iePath, url + "#Main_Contents"));
                 }
                 catch (Exception ex)
                 {
@@ -241,6 +244,7 @@ namespace Talvario.Utils
 
                 // Raise exception if failed
                 if (result == 0) throw new Exception("Cannot execute: " + FileName);
+                CloseHandle(pi.hThread);
 
                 // Return process handle
                 return pi.hProcess;
