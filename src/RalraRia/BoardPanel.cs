@@ -65,12 +65,12 @@ namespace RalraRia
 			// A player setting of 0 means human. Any other value means computer and is also used
 			// as its level.
 			RevPlayerKind white = (AppSettings.WhitePlayer==0)?RevPlayerKind.Human:RevPlayerKind.AlphaBeta;
-			int whiteLeve = AppSettings.WhitePlayer;
+			int whiteLevel = AppSettings.WhitePlayer;
 
 			RevPlayerKind black = (AppSettings.RedPlayer==0)?RevPlayerKind.Human:RevPlayerKind.AlphaBeta;
 			int blackLevel = AppSettings.RedPlayer;
 			
-			game.NewGame(white, black, whiteLeve, blackLevel, true);
+			game.NewGame(white, black, whiteLevel, blackLevel, true);
 			mainForm.UpdateScore();
 			Invalidate();
 			newGameSound.Play();
@@ -222,7 +222,7 @@ namespace RalraRia
 		
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
-			bool h = true;
+			bool handled = true;
 			switch(e.KeyData)
 			{
 				case Keys.Right:
@@ -241,10 +241,10 @@ namespace RalraRia
 					ClickBox();
 					break;
 				default:
-					h = false;
+					handled = false;
 					break;
 			}
-			if(h)
+			if(handled)
 			{
 				// Masking with 7 wraps the cursor around the edges: Left from column 0 gives -1 &
 				// 7 = 7, and Right from 7 gives 8 & 7 = 0.
@@ -277,7 +277,7 @@ namespace RalraRia
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			Board tempBoard = null;
-			int playerToEnemyColor = 0;
+			int enemyColor = 0;
 
 			bool showOpponentMoves = AppSettings.ShowOpponentMoves;
 			bool showAvailableMoves = AppSettings.ShowAvailableMoves;
@@ -288,10 +288,10 @@ namespace RalraRia
 			{
 				tempBoard = new Board(game.getBoard());
 				tempBoard.makeMove(tempBoard.ColRowToMove(currentBox.X, currentBox.Y), game.GetActivePlayerColor());
-				playerToEnemyColor = tempBoard.Enemy(game.GetActivePlayerColor());
+				enemyColor = tempBoard.Enemy(game.GetActivePlayerColor());
 			}
 			
-			CleatBuffer();
+			ClearBuffer();
 			Graphics graph = bufferG;
 
 			ImageAttributes imgAttr = new ImageAttributes();
@@ -304,27 +304,27 @@ namespace RalraRia
 					int piece = game.FieldColor(x, y);
 					if(piece == Board.EMPTY)
 					{
-						if(tempBoard!=null && tempBoard.isValidMove(tempBoard.ColRowToMove(x, y), playerToEnemyColor))
+						if(tempBoard!=null && tempBoard.isValidMove(tempBoard.ColRowToMove(x, y), enemyColor))
 						{
 							int width = possiblePoint.getWidth();
 							int height = possiblePoint.getHeight();
-							Rectangle rect4 = new Rectangle(BOX_WIDTH*x, BOX_HEIGHT*y, width, height);
+							Rectangle markerRect = new Rectangle(BOX_WIDTH*x, BOX_HEIGHT*y, width, height);
 							// Centres the marker in its cell, shifted by 1 pixel. A 10-pixel
 							// marker in a 28-pixel box starts (28-10)/2+1 = 10 pixels in.
-							rect4.Offset((BOX_WIDTH-width)/2+1, (BOX_HEIGHT-height)/2+1);
+							markerRect.Offset((BOX_WIDTH-width)/2+1, (BOX_HEIGHT-height)/2+1);
 							// This tile choice is the reverse of the available-moves branch below,
 							// so previewed replies and the player's own moves use different tiles.
 							int index = (game.GetActivePlayerColor()==Board.BLACK)?1:0;
-							possiblePoint.Draw(graph, rect4, index);
+							possiblePoint.Draw(graph, markerRect, index);
 						}
 						else if(showAvailableMoves && game.IsPossibleMove(x, y) && !game.getGameOver())
 						{
 							int width = possiblePoint.getWidth();
 							int height = possiblePoint.getHeight();
-							Rectangle rect4 = new Rectangle(BOX_WIDTH*x, BOX_HEIGHT*y, width, height);
-							rect4.Offset((BOX_WIDTH-width)/2+1, (BOX_HEIGHT-height)/2+1);
+							Rectangle markerRect = new Rectangle(BOX_WIDTH*x, BOX_HEIGHT*y, width, height);
+							markerRect.Offset((BOX_WIDTH-width)/2+1, (BOX_HEIGHT-height)/2+1);
 							int index = (game.GetActivePlayerColor()==Board.BLACK)?0:1;
-							possiblePoint.Draw(graph, rect4, index);
+							possiblePoint.Draw(graph, markerRect, index);
 						}
 					}
 					else
@@ -336,14 +336,14 @@ namespace RalraRia
 
 						if(!lastPlayed.Equals(new Point(x, y)))
 						{
-							Rectangle rect1 = new Rectangle(BOX_WIDTH*x+3, BOX_HEIGHT*y+3, stones.getWidth(), stones.getHeight());
-							stones.Draw(graph, rect1, index);
+							Rectangle stoneRect = new Rectangle(BOX_WIDTH*x+3, BOX_HEIGHT*y+3, stones.getWidth(), stones.getHeight());
+							stones.Draw(graph, stoneRect, index);
 						}
 						else
 						{
-							Rectangle rect2 = new Rectangle(BOX_WIDTH*x+2, BOX_HEIGHT*y+2, lastStones.getWidth(), lastStones.getHeight());
-							int id = (lastPlayedPlayer==1)?1:0;
-							lastStones.Draw(graph, rect2, id);
+							Rectangle lastStoneRect = new Rectangle(BOX_WIDTH*x+2, BOX_HEIGHT*y+2, lastStones.getWidth(), lastStones.getHeight());
+							int id = (lastPlayedPlayer==Board.WHITE)?1:0;
+							lastStones.Draw(graph, lastStoneRect, id);
 						}
 					}
 				}
@@ -361,7 +361,7 @@ namespace RalraRia
 			imgAttr.Dispose();
 		}
 
-		private void CleatBuffer()
+		private void ClearBuffer()
 		{
 			// The source rectangle is this.Bounds, so backImage is laid out in the parent's
 			// coordinates and only the part under this control is copied.
@@ -426,7 +426,7 @@ namespace RalraRia
 				for(int y=0; y<8; y++)
 				{
 					int piece = game.FieldColor(x, y);
-					if(!(piece == 0))
+					if(piece != Board.EMPTY)
 						tmp[n++] = (sbyte)((x+1)*10+(y+1));
 				}
 			}
