@@ -350,10 +350,10 @@ namespace RalraRia
 
 			try{
 				AnimationClass anim;
-				Talvario.Utils.Sound sound1 = new Talvario.Utils.Sound( getStreamFromRes("Resources.Sound.titleReversi.wav") );
+				Talvario.Utils.Sound titleSound = new Talvario.Utils.Sound( getStreamFromRes("Resources.Sound.titleReversi.wav") );
 				anim = new AnimationClass("Reversi");
 				int l = Environment.TickCount;
-				sound1.Play();
+				titleSound.Play();
 				anim.Draw(this, gr);
 				if( checkBreakSplash()) return;
 				Thread.Sleep(100);
@@ -370,8 +370,8 @@ namespace RalraRia
 				}
 
 				if( checkBreakSplash()) return;
-				Talvario.Utils.Sound sound3 = new Talvario.Utils.Sound( getStreamFromRes("Resources.Sound.titleAccent.wav"));
-				sound3.Play();
+				Talvario.Utils.Sound accentSound = new Talvario.Utils.Sound( getStreamFromRes("Resources.Sound.titleAccent.wav"));
+				accentSound.Play();
 				DrawTalvaRio(gr, bmp);
 			} finally {
 				gr.Dispose();
@@ -531,11 +531,11 @@ namespace RalraRia
 			// dHeight scales the height to match, e.g. a 240x294 image gives 120 steps and 147/120
 			// = 1.225 rows per step.
 			int dWidth = width2/count;
-			double dHeight = (double)height2 / (double)count;
+			double dHeight = (double)height2 / count;
 			int l = Environment.TickCount;
 			
 			Graphics gr = this.CreateGraphics();
-			Rectangle rect2 = Rectangle.Empty;
+			Rectangle previous = Rectangle.Empty;
 			// The loop stops after at most 2000 ms even if not all steps ran; the full image is
 			// drawn afterwards so a cut-short animation still ends complete.
 			for( int step = 0; step <= count && Environment.TickCount - l < 2000; step ++){
@@ -544,31 +544,31 @@ namespace RalraRia
 				// After the first step only the four strips between the previous rectangle and the
 				// new one are drawn, so each step copies just the newly uncovered border instead
 				// of the whole growing area.
-				if( !rect2.IsEmpty){
+				if( !previous.IsEmpty){
 					//Top
-					Rectangle rectTop = new Rectangle( rect2.X, rect.Y, rect2.Width, rect2.Y - rect.Y);
-					gr.DrawImage(bmp, rectTop.X, rectTop.Y, rectTop, GraphicsUnit.Pixel);
+					Rectangle strip = new Rectangle( previous.X, rect.Y, previous.Width, previous.Y - rect.Y);
+					gr.DrawImage(bmp, strip.X, strip.Y, strip, GraphicsUnit.Pixel);
 					//Right
-					rectTop.X = rect2.Right;
-					rectTop.Width = rect.Right - rectTop.Left;
-					rectTop.Height = rect.Height;
-					gr.DrawImage(bmp, rectTop.X, rectTop.Y, rectTop, GraphicsUnit.Pixel);
+					strip.X = previous.Right;
+					strip.Width = rect.Right - strip.Left;
+					strip.Height = rect.Height;
+					gr.DrawImage(bmp, strip.X, strip.Y, strip, GraphicsUnit.Pixel);
 					//Down
-					rectTop.X = rect2.X;
-					rectTop.Y = rect2.Bottom;
-					rectTop.Width = rect2.Width;
-					rectTop.Height = rect2.Y - rect.Y + 1;
-					gr.DrawImage(bmp, rectTop.X, rectTop.Y, rectTop, GraphicsUnit.Pixel);
+					strip.X = previous.X;
+					strip.Y = previous.Bottom;
+					strip.Width = previous.Width;
+					strip.Height = previous.Y - rect.Y + 1;
+					gr.DrawImage(bmp, strip.X, strip.Y, strip, GraphicsUnit.Pixel);
 					//Left
-					rectTop.X = rect.X;
-					rectTop.Y = rect.Y;
-					rectTop.Height = rect.Height;
-					rectTop.Width = rect2.X - rect.X + 1;
-					gr.DrawImage(bmp, rectTop.X, rectTop.Y, rectTop, GraphicsUnit.Pixel);
+					strip.X = rect.X;
+					strip.Y = rect.Y;
+					strip.Height = rect.Height;
+					strip.Width = previous.X - rect.X + 1;
+					gr.DrawImage(bmp, strip.X, strip.Y, strip, GraphicsUnit.Pixel);
 				} else {
 					gr.DrawImage(bmp, rect.X, rect.Y, rect, GraphicsUnit.Pixel);
 				}
-				rect2 = rect;
+				previous = rect;
 				Thread.Sleep(1);
 			}
 			if( !checkBreakSplash()) gr.DrawImage(bmp,0,0);
@@ -598,17 +598,17 @@ namespace RalraRia
 			int l = Environment.TickCount;
 			// The bands move 2 pixels per step from top and bottom, so a quarter of the height in
 			// steps brings them to meet in the middle.
-			int height2 = bmp.Height/ 4;
+			int steps = bmp.Height/ 4;
 			Rectangle rect1 = new Rectangle( 0, 0, bmp.Width, 2);
 			Rectangle rect2 = new Rectangle( 0, bmp.Height - 2, bmp.Width, 2);
 			rect2.Y+= 1;
 			
-			for( int step = 0; step < height2 && Environment.TickCount - l < 2000; step++){
+			for( int step = 0; step < steps && Environment.TickCount - l < 2000; step++){
 				g.DrawImage(bmp, rect1.X, rect1.Y, rect1, GraphicsUnit.Pixel);
 				g.DrawImage(bmp, rect2.X, rect2.Y, rect2, GraphicsUnit.Pixel);
 				rect1.Y+=2;
 				rect2.Y-= 2;
-				Thread.Sleep(500/height2);
+				Thread.Sleep(500/steps);
 			}
 			g.DrawImage(bmp,0,0);
 		}
