@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using Convert=System.Convert;
 
 namespace RalraRia
 {
@@ -168,8 +167,8 @@ namespace RalraRia
 			try
 			{
 				byte[] baseBytes = Base64ToBytes(AppSettings.HighScores);
-				byte[] encBytes = DecodeBytes(baseBytes);
-				list = BytesToArray(encBytes);
+				byte[] plainBytes = DecodeBytes(baseBytes);
+				list = BytesToArray(plainBytes);
 			}
 			catch
 			{
@@ -262,7 +261,7 @@ namespace RalraRia
 		private byte[] DecodeBytes(byte[] data)
 		{
 			BinaryReader reader = new BinaryReader(new MemoryStream(data));
-			int ckecksum = reader.ReadInt32();
+			int checksum = reader.ReadInt32();
 			int origLength = reader.ReadInt32();
 			byte[] buffer = reader.ReadBytes(origLength);
 			reader.Close();
@@ -275,7 +274,7 @@ namespace RalraRia
 				buffer[i] = (byte)(255-buffer[i]);
 				sum += i*buffer[i];
 			}
-			if(ckecksum!=sum)
+			if(checksum!=sum)
 				throw new Exception("Invalid check sum!");
 
 			return buffer;
