@@ -30,7 +30,7 @@ namespace RalraRia
 			DialogResult = DialogResult.Cancel;		
 		}
 
-		private void button1_Click(object sender, EventArgs e)
+		private void btOK_Click(object sender, EventArgs e)
 		{
 			DialogResult = DialogResult.OK;
 		}
@@ -84,7 +84,7 @@ namespace RalraRia
 			this.btOK.Enabled = false;
 			this.btOK.Location = new System.Drawing.Point(53, 64);
 			this.btOK.Text = "OK";
-			this.btOK.Click += new System.EventHandler(this.button1_Click);
+			this.btOK.Click += new System.EventHandler(this.btOK_Click);
 			this.btCancel.Location = new System.Drawing.Point(136, 64);
 			this.btCancel.Text = "Cancel";
 			this.btCancel.Click += new System.EventHandler(this.btCancel_Click);

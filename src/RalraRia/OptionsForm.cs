@@ -20,8 +20,8 @@ namespace RalraRia
         private System.Windows.Forms.Label label3;
         private System.Windows.Forms.Label lbGame;
         private System.Windows.Forms.Label lbPlaying;
-        private System.Windows.Forms.Button button1;
-        private System.Windows.Forms.Button button2;
+        private System.Windows.Forms.Button btCancel;
+        private System.Windows.Forms.Button btOK;
         private System.Windows.Forms.ComboBox RedPlayer;
         private System.Windows.Forms.ComboBox WhitePlayer;
         private System.Windows.Forms.CheckBox PlaySounds;
@@ -70,8 +70,8 @@ namespace RalraRia
             this.RedPlayer = new System.Windows.Forms.ComboBox();
             this.label3 = new System.Windows.Forms.Label();
             this.label4 = new System.Windows.Forms.Label();
-            this.button1 = new System.Windows.Forms.Button();
-            this.button2 = new System.Windows.Forms.Button();
+            this.btCancel = new System.Windows.Forms.Button();
+            this.btOK = new System.Windows.Forms.Button();
             this.AnimType = new System.Windows.Forms.ComboBox();
             // 
             // PlaySounds
@@ -133,19 +133,19 @@ namespace RalraRia
             this.label4.Size = new System.Drawing.Size(72, 16);
             this.label4.Text = "Red player";
             // 
-            // button1
+            // btCancel
             // 
-            this.button1.Location = new System.Drawing.Point(160, 272);
-            this.button1.Size = new System.Drawing.Size(64, 20);
-            this.button1.Text = "Cancel";
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.btCancel.Location = new System.Drawing.Point(160, 272);
+            this.btCancel.Size = new System.Drawing.Size(64, 20);
+            this.btCancel.Text = "Cancel";
+            this.btCancel.Click += new System.EventHandler(this.btCancel_Click);
             // 
-            // button2
+            // btOK
             // 
-            this.button2.Location = new System.Drawing.Point(88, 272);
-            this.button2.Size = new System.Drawing.Size(64, 20);
-            this.button2.Text = "OK";
-            this.button2.Click += new System.EventHandler(this.button2_Click);
+            this.btOK.Location = new System.Drawing.Point(88, 272);
+            this.btOK.Size = new System.Drawing.Size(64, 20);
+            this.btOK.Text = "OK";
+            this.btOK.Click += new System.EventHandler(this.btOK_Click);
             // 
             // AnimType
             // 
@@ -168,8 +168,8 @@ namespace RalraRia
             this.Controls.Add(this.RedPlayer);
             this.Controls.Add(this.label3);
             this.Controls.Add(this.label4);
-            this.Controls.Add(this.button1);
-            this.Controls.Add(this.button2);
+            this.Controls.Add(this.btCancel);
+            this.Controls.Add(this.btOK);
 
         }
 		#endregion
@@ -190,10 +190,10 @@ namespace RalraRia
             copyAllItems(WhitePlayer, RedPlayer);
 
             // move buttons to proper location
-            button1.Location = new Point(ClientSize.Width - button1.Width - GRIDSIZE,
-                ClientSize.Height - button1.Height - GRIDSIZE);
+            btCancel.Location = new Point(ClientSize.Width - btCancel.Width - GRIDSIZE,
+                ClientSize.Height - btCancel.Height - GRIDSIZE);
             // OK sits one GRIDSIZE left of Cancel on the same row, so Cancel must be placed first.
-            button2.Location = new Point(button1.Left - button2.Width - GRIDSIZE, button1.Top);
+            btOK.Location = new Point(btCancel.Left - btOK.Width - GRIDSIZE, btCancel.Top);
             // resize combos to fit our space
             WhitePlayer.Width = ClientSize.Width - WhitePlayer.Left - 2 * GRIDSIZE;
             RedPlayer.Width = ClientSize.Width - RedPlayer.Left - 2 * GRIDSIZE;
@@ -256,7 +256,7 @@ namespace RalraRia
             e.Graphics.DrawLine(blackPen, left, top, ClientSize.Width - left, top);
             top = lbGame.Bounds.Bottom;
             e.Graphics.DrawLine(blackPen, left, top, ClientSize.Width - left, top);
-            top = this.button1.Top - GRIDSIZE;
+            top = this.btCancel.Top - GRIDSIZE;
             e.Graphics.DrawLine(blackPen, left, top, ClientSize.Width - left, top);
         }
     
@@ -305,12 +305,12 @@ namespace RalraRia
 
         #region Control event handlers
 
-        private void button1_Click(object sender, EventArgs e)
+        private void btCancel_Click(object sender, EventArgs e)
         {
             DialogResult = DialogResult.Cancel;
         }
 
-        private void button2_Click(object sender, EventArgs e)
+        private void btOK_Click(object sender, EventArgs e)
         {
             // A new game is offered only when a side's player changed; the other options take
             // effect without one.
