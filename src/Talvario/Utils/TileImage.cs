@@ -12,7 +12,7 @@ namespace Talvario.Utils
 		private int count;
 		private int singleWidth, singleHeight;
 
-		private Color transperantColor;
+		private Color transparentColor;
 		private ImageAttributes imageAttr;
 
 		public TileImage (Image image, int count) : this(image, count, Color.Magenta)
@@ -28,7 +28,7 @@ namespace Talvario.Utils
 			// 22-pixel tiles and the last 2 pixels are never drawn. A count of zero throws.
 			this.singleWidth = image.Width / count;
 
-			transperantColor = transparentColor;
+			this.transparentColor = transparentColor;
 			imageAttr = null;
 		}
 
@@ -52,14 +52,14 @@ namespace Talvario.Utils
 			return count;
 		}
 
-		public Color getTransperantColor()
+		public Color getTransparentColor()
 		{
-			return transperantColor;
+			return transparentColor;
 		}
 
-		public void setTransperantColor(Color transperantColor)
+		public void setTransparentColor(Color transparentColor)
 		{
-			this.transperantColor = transperantColor;
+			this.transparentColor = transparentColor;
 			// Clearing the cache makes the next draw rebuild the attributes with the new color
 			// key.
 			imageAttr = null;
@@ -82,8 +82,8 @@ namespace Talvario.Utils
 			{
 				imageAttr = new ImageAttributes();
 				// An empty color turns keying off; any other color is drawn as transparent.
-				if (transperantColor.IsEmpty) imageAttr.ClearColorKey();  
-				else imageAttr.SetColorKey(transperantColor, transperantColor);
+				if (transparentColor.IsEmpty) imageAttr.ClearColorKey();  
+				else imageAttr.SetColorKey(transparentColor, transparentColor);
 			}
 			return imageAttr;
 		}
