@@ -136,8 +136,8 @@ namespace Talvario.Utils
                     else {
                         buf[pos++] = (byte)'%';
                         // Hex digits are lower case: byte 0xE9 becomes "%e9".
-                        buf[pos++] = (byte)(char) IntToHex((b >> 4) & 0xf);
-                        buf[pos++] = (byte)(char) IntToHex(b & 0x0f);
+                        buf[pos++] = (byte)IntToHex((b >> 4) & 0xf);
+                        buf[pos++] = (byte)IntToHex(b & 0x0f);
                     }
                 }
 
