@@ -143,7 +143,7 @@ namespace RalraRia
 		/// </summary>
 		int isOutOfBoard(int x, int y, ArrayList points)
 		{
-			if(x<0||y<0||x>=8||y>=8)
+			if(x<0||y<0||x>=BOX_COUNT||y>=BOX_COUNT)
 				return 1;
 				
 			if(game.IsPossibleMove(x, y))
@@ -297,9 +297,9 @@ namespace RalraRia
 			ImageAttributes imgAttr = new ImageAttributes();
 			imgAttr.SetColorKey(Color.Magenta, Color.Magenta);
 
-			for(int x=0; x<8; x++)
+			for(int x=0; x<BOX_COUNT; x++)
 			{
-				for(int y=0; y<8; y++)
+				for(int y=0; y<BOX_COUNT; y++)
 				{
 					int piece = game.FieldColor(x, y);
 					if(piece == Board.EMPTY)
@@ -421,9 +421,9 @@ namespace RalraRia
 		{
 			sbyte[] tmp = new sbyte[64];
 			int n = 0;
-			for(int x=0; x<8; x++)
+			for(int x=0; x<BOX_COUNT; x++)
 			{
-				for(int y=0; y<8; y++)
+				for(int y=0; y<BOX_COUNT; y++)
 				{
 					int piece = game.FieldColor(x, y);
 					if(piece != Board.EMPTY)
